@@ -85,7 +85,7 @@ namespace CommunicationThirdService.Common
             }
             catch (Exception ex)
             {
-                global::Common.ExLog.ExceptionLog(ex.ToString());
+                MyLog.Instance.ExceptionLog(ex.ToString());
             }
 
             return model;
@@ -109,7 +109,7 @@ namespace CommunicationThirdService.Common
             }
             catch (Exception ex)
             {
-                global::Common.ExLog.ExceptionLog(ex.ToString());
+                MyLog.Instance.ExceptionLog(ex.ToString());
             }
 
             return model;

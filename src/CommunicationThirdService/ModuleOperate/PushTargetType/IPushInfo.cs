@@ -526,7 +526,7 @@ namespace CommunicationThirdService.PushTargetType
             }
             catch (Exception exc)
             {
-                global::Common.ExLog.ExceptionLog(exc.ToString());
+                CommunicationThirdService.Common.MyLog.Instance.ExceptionLog(exc.ToString());
             }
 
             return bRes;
@@ -662,7 +662,7 @@ namespace CommunicationThirdService.PushTargetType
             request.ID = "UploadServer";
 
             Rsp rsp = InfoPush(model, InfoSendTypes.Req);
-            if (rsp == null || rsp.result != RspResultTypes.normal)
+            if (rsp == null || rsp.result != RspResultTypes.success)
             {
                 hbWork.SetHandle(ReConnectOperate);
             }
