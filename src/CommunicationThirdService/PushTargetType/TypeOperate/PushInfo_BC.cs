@@ -268,8 +268,6 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
         protected virtual void WaitRec()
         {
             int timeout = 200;
-            IsRec = false;
-            RecMsg = null;
 
             while (timeout > 0)
             {

@@ -146,13 +146,13 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                         IPushInfo.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
                         IPushInfo.pushStyleBase.ReceiveMessage += new EventHandler(pushStyle_ReceiveMessage);
 
+                        MsgType = Info.Type;
+
                         //发送
                         Result = IPushInfo.pushStyleBase.PushInfo(pushstylemodel);
 
                         if (Result == "true")
                         {
-                            MsgType = Info.Type;
-
                             if (Info.Type != "OpenDoor")
                             {
                                 Result = "false";
@@ -280,8 +280,6 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
         protected virtual void WaitRec()
         {
             int timeout = 100;
-            IsRec = false;
-            RecMsg = null;
 
             while (timeout > 0)
             {
