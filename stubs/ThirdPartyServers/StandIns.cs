@@ -59,6 +59,8 @@ namespace ThirdPartyServers
     {
         private TcpListener listener;
         private TcpClient client;
+        private Thread reader;
+        private readonly ManualResetEventSlim accepted = new ManualResetEventSlim();
         protected readonly List<byte> buffer = new List<byte>();
 
         /// <summary>The client's replies to the stand-in's own requests, as they came.</summary>
@@ -77,11 +79,13 @@ namespace ThirdPartyServers
             CloseClient();
         }
 
-        /// <summary>Drops the connected client, as a platform that goes away.</summary>
+        /// <summary>Drops the connected client, as a platform that goes away, and waits until the client has closed its end too.</summary>
         public void CloseClient()
         {
-            if (client != null)
+            if (accepted.Wait(5000))
             {
+                client.Client.Shutdown(SocketShutdown.Send);
+                reader.Join(5000);
                 client.Close();
             }
         }
@@ -95,7 +99,9 @@ namespace ThirdPartyServers
                 catch { return; }
 
                 client = next;
-                new Thread(() => Read(next)) { IsBackground = true }.Start();
+                reader = new Thread(() => Read(next)) { IsBackground = true };
+                reader.Start();
+                accepted.Set();
             }
         }
 
@@ -119,8 +125,10 @@ namespace ThirdPartyServers
             tcp.Close();
         }
 
+        /// <summary>Sends to the connected client, waiting for one to be accepted first.</summary>
         protected void Send(byte[] data)
         {
+            accepted.Wait(5000);
             client.GetStream().Write(data, 0, data.Length);
         }
 

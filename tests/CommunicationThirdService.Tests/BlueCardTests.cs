@@ -56,10 +56,12 @@ namespace CommunicationThirdService.Tests
         [Fact]
         public void ASecondWhiteListWithinOneSecondRaisesNoEvent()
         {
+            int reads = 0;
+            ((TargetTypeBase)target).pushStyleBase.ReceiveMessage += (sender, e) => System.Threading.Interlocked.Increment(ref reads);
             platform.SendRequest("WhiteList", new Dictionary<string, string> { { "plateId", "B1" } });
             Assert.True(TestPorts.Until(() => received.Count == 1));
             platform.SendRequest("WhiteList", new Dictionary<string, string> { { "plateId", "B2" } });
-            System.Threading.Thread.Sleep(200);
+            Assert.True(TestPorts.Until(() => reads == 2));
             platform.SendRequest("AfterPay", new Dictionary<string, string> { { "recordId", "1001" }, { "payMoney", "5" } });
 
             Assert.True(TestPorts.Until(() => received.Count == 2));
@@ -72,7 +74,6 @@ namespace CommunicationThirdService.Tests
             bool over = false;
             ((TargetTypeBase)target).ConnectOverEvent += (sender, e) => over = true;
             platform.CloseClient();
-            System.Threading.Thread.Sleep(300);
 
             Rsp rsp = target.InfoPush(new GetPayInfo { result = new RecResultBase_BC() }, InfoSendTypes.Cfm);
 

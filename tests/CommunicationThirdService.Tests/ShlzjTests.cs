@@ -21,7 +21,6 @@ namespace CommunicationThirdService.Tests
             Assert.Equal("success", Assert.IsType<ResultBase_BC_Type1>(rsp.resultModel).status);
 
             platform.Stop();
-            System.Threading.Thread.Sleep(300);
             Assert.Equal(RspResultTypes.fail, target.InfoPush(new InfoBase_BC { request = new GetPayInfo.Request(), result = new ResultBase_BC_Type1() }, InfoSendTypes.Req).result);
         }
     }

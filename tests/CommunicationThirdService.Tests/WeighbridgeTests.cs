@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using CommunicationThirdService.Common;
 using CommunicationThirdService.PushTargetType;
 using PMS.Model.ThirdService.DF;
@@ -18,6 +20,12 @@ namespace CommunicationThirdService.Tests
             IPushInfo target = IPushInfoFactory.CreateIPushInfo("Local", TestPorts.Server(port));
             RequestBase_DF received = null;
             ((TargetTypeBase)target).RecMsgEvent += (sender, e) => received = (RequestBase_DF)sender;
+
+            // The heartbeat the target starts at once fails while it is not connected and leaves reconnecting to the
+            // next tick, 30 s on: connecting only then keeps its ACK from answering the pushes below.
+            object heartBeat = typeof(TargetType_DF).GetField("hbWork", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+            FieldInfo handle = typeof(HeartBeatWork).GetField("Handle", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(TestPorts.Until(() => ((EventHandler)handle.GetValue(heartBeat)).Method.Name == "ReConnectOperate"));
             Assert.True(((TargetTypeBase)target).Connect());
 
             Assert.Equal(RspResultTypes.success, target.InfoPush(new HeartBeat { request = new HeartBeat.Request { Serialnumber = "1", ID = "T" } }, InfoSendTypes.Req).result);
