@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using CommunicationThirdService.Common;
 using CommunicationThirdService.PushTargetType;
@@ -54,18 +56,18 @@ namespace CommunicationThirdService.Tests
         }
 
         [Fact]
-        public void ASecondWhiteListWithinOneSecondRaisesNoEvent()
+        public void TheSameWhiteListAgainWithinOneSecondRaisesNoEventButAnotherOneDoes()
         {
             int reads = 0;
             ((TargetTypeBase)target).pushStyleBase.ReceiveMessage += (sender, e) => System.Threading.Interlocked.Increment(ref reads);
             platform.SendRequest("WhiteList", new Dictionary<string, string> { { "plateId", "B1" } });
             Assert.True(TestPorts.Until(() => received.Count == 1));
-            platform.SendRequest("WhiteList", new Dictionary<string, string> { { "plateId", "B2" } });
+            platform.SendRequest("WhiteList", new Dictionary<string, string> { { "plateId", "B1" } });
             Assert.True(TestPorts.Until(() => reads == 2));
-            platform.SendRequest("AfterPay", new Dictionary<string, string> { { "recordId", "1001" }, { "payMoney", "5" } });
+            platform.SendRequest("WhiteList", new Dictionary<string, string> { { "plateId", "B2" } });
 
             Assert.True(TestPorts.Until(() => received.Count == 2));
-            Assert.IsType<AfterPay>(received[1]);
+            Assert.Equal("B2", ((WhiteList.Request)received[1].request).plateId);
         }
 
         [Fact]
@@ -79,6 +81,25 @@ namespace CommunicationThirdService.Tests
 
             Assert.Equal(RspResultTypes.fail, rsp.result);
             Assert.True(over);
+            Assert.NotEqual(RspResultTypes.success, target.InfoPush(UuidOnlyReq(), InfoSendTypes.Req).result);
+        }
+
+        [Fact]
+        public void AReqThatGetsNoReplyDoesNotSucceed()
+        {
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            IPushInfo quiet = IPushInfoFactory.CreateIPushInfo("SR3", TestPorts.Server(((IPEndPoint)silent.LocalEndpoint).Port));
+            Assert.True(((TargetTypeBase)quiet).Connect());
+
+            Assert.NotEqual(RspResultTypes.success, quiet.InfoPush(UuidOnlyReq(), InfoSendTypes.Req).result);
+            silent.Stop();
+        }
+
+        /// <summary>The message of ReqCode 1, sent as its UUID alone, whose reply code 2 is taken without a body.</summary>
+        private static InfoBase_BC UuidOnlyReq()
+        {
+            return new InfoBase_BC { ReqCode = 1, CfmCode = 2, request = new RequestBase_BC(), result = new ResultBase_BC() };
         }
 
         [Fact]

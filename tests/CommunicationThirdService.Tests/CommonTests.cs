@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Threading;
 using CommunicationThirdService.Common;
 using Xunit;
@@ -17,6 +18,19 @@ namespace CommunicationThirdService.Tests
             Assert.True(TestPorts.Until(() => !timer.Enabled));
             Thread.Sleep(100);
             Assert.Equal(3, fired);
+        }
+
+        [Fact]
+        public void NetTimerWithoutAnIntervalFiresAfterThreeSeconds()
+        {
+            long firedAt = -1;
+            Stopwatch watch = Stopwatch.StartNew();
+            NetTimer timer = new NetTimer(this) { Count = 1 };
+            timer.Elapsed += (sender, e) => Interlocked.CompareExchange(ref firedAt, watch.ElapsedMilliseconds, -1);
+            timer.Enabled = true;
+
+            Assert.True(TestPorts.Until(() => Interlocked.Read(ref firedAt) >= 0));
+            Assert.True(firedAt >= 2900, "fired after " + firedAt + " ms");
         }
 
         [Fact]

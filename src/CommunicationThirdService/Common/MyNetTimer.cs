@@ -14,7 +14,7 @@ namespace CommunicationThirdService.Common
         public NetTimer(object sender)
         {
             _sender = sender;
-            tm = new Timer();
+            tm = new Timer(_interval);
             tm.Elapsed += new ElapsedEventHandler(tm_Elapsed);
         }
         #region 属性

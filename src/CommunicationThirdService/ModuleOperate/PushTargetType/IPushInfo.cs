@@ -537,7 +537,8 @@ namespace CommunicationThirdService.PushTargetType
             bool bRes = true;                              
             if (LastModel != null && model.Body != null
                   && LastModel.BusinessCode == model.BusinessCode
-                  && (DateTime.Now - LastTm).TotalSeconds < 1)
+                  && (DateTime.Now - LastTm).TotalSeconds < 1
+                  && EqualTo(LastModel.Body, model.Body))
             {
                 bRes = false;
             } 

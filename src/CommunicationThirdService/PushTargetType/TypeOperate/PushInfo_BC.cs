@@ -110,6 +110,8 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                         #region 发送消息
                         UUID = newGUID();
                         CfmCode = bcinfo.CfmCode;
+                        IsRec = false;
+                        RecMsg = null;
                         MyLog.Instance.CommunicationLog("【TCP】【发送信息业务编码】" + CfmCode.ToString());
 
                         //获取信息包
@@ -153,6 +155,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                                 else
                                 {
                                     MyLog.Instance.CommunicationLog("【TCP】【等待回复超时】");
+                                    Result = string.Empty;
                                     if (bcinfo.ReqCode == 1)
                                     {
                                         IPushInfo.OnConnectOverEvent(null, null);
@@ -326,7 +329,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
             Type BCretype = BCre.GetType();
             try
             {
-                if (!string.IsNullOrEmpty(Result))
+                if (!string.IsNullOrEmpty(Result) && Result != "false")
                 {
                     if (CfmCode == 2)
                     {

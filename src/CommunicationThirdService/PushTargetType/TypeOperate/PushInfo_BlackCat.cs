@@ -78,7 +78,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                     PMS.Model.PushInfo.PushServerInfo serverinfo = new PMS.BLL.ThirdService.PushServerInfo().GetModel(ServerID);
                     Info.mchId = serverinfo.AddMessage1;
                     Info.mchKey = parkinfo.DecryptionKey;
-                    Info.ts = GetTimeStamp(DateTime.Now);
+                    Info.ts = GetTimeStamp(DateTime.UtcNow);
                     #endregion
 
                     //获取信息包

@@ -59,7 +59,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                         #region 发送信息
                         PMS.Model.ThirdService.DF.RequestBase_DF DFre = DFinfo.request;
                         Result = pushInfo_Req(DFre, DFinfo);
-                        rsp = resultInfo(Result);
+                        rsp = resultInfo(RecModel, Result);
                         #endregion 发送信息
                     }
                 }

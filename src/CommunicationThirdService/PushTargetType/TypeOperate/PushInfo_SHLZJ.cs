@@ -110,6 +110,8 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                 Data = Opreate_SHLZJ.GetByte(Encoding.UTF8.GetBytes(Data.ToString()), false)
             };
 
+            IsRec = false;
+            RecMsg = null;
             IPushInfo.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
             if (IsReq)
             {

@@ -51,7 +51,8 @@ namespace ParkingLock.BLL.InfoPush.Common
 
             if (model != null)
             {
-                request = (baseinfo.Request)result.request;
+                request.parkinglotId = string.Empty;
+                request.token = string.Empty;
                 result.request = request;
             }
 
@@ -65,7 +66,10 @@ namespace ParkingLock.BLL.InfoPush.Common
 
             if (model != null)
             {
-                request = (handlepictures.Request)result.request;
+                request.recordId = string.Empty;
+                request.picture = string.Empty;
+                request.parkinglotId = string.Empty;
+                request.token = string.Empty;
                 result.request = request;
             }
 
