@@ -13,7 +13,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
         /// <summary>
         /// 焦点推送器
         /// </summary>
-        private TargetType_BC IPushInfo;
+        private TargetType_BC Target;
         private bool IsRec = false;
         private byte[] RecMsg;
         private bool IsEncryption = false;
@@ -22,7 +22,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
 
         internal PushInfo_BC(TargetType_BC BC)
         {
-            this.IPushInfo = BC;
+            this.Target = BC;
         }
 
         #region 连接
@@ -31,10 +31,10 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
         {
             PushStyleModel BCpushstylemodel = new PushStyleModel
             {
-                url = IPushInfo.UrlBase
+                url = Target.UrlBase
             };
 
-            return IPushInfo.pushStyleBase.Connect(BCpushstylemodel);
+            return Target.pushStyleBase.Connect(BCpushstylemodel);
         }
 
         #endregion
@@ -84,7 +84,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
 
                 if (Result == "false")
                 {
-                    IPushInfo.OnConnectOverEvent(null, null);
+                    Target.OnConnectOverEvent(null, null);
                 }
             }
             catch
@@ -103,7 +103,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
 
             try
             {
-                if (IPushInfo.IsWork || bcinfo.ReqCode == 152 || bcinfo.ReqCode == 4)
+                if (Target.IsWork || bcinfo.ReqCode == 152 || bcinfo.ReqCode == 4)
                 {
                     if (Info != null)
                     {
@@ -121,16 +121,16 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                         {
                             PushStyleModel pushstylemodel = new PushStyleModel
                             {
-                                url = IPushInfo.UrlBase,
+                                url = Target.UrlBase,
                                 HttpType = bcinfo.HttpType,
                                 Data = Data
                             };
 
-                            IPushInfo.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
-                            IPushInfo.pushStyleBase.ReceiveMessage += new EventHandler(pushStyle_ReceiveMessage);
+                            Target.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
+                            Target.pushStyleBase.ReceiveMessage += new EventHandler(pushStyle_ReceiveMessage);
 
                             //发送
-                            Result = IPushInfo.pushStyleBase.PushInfo(pushstylemodel);
+                            Result = Target.pushStyleBase.PushInfo(pushstylemodel);
 
                             if (Result == "true")
                             {
@@ -158,7 +158,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                                     Result = string.Empty;
                                     if (bcinfo.ReqCode == 1)
                                     {
-                                        IPushInfo.OnConnectOverEvent(null, null);
+                                        Target.OnConnectOverEvent(null, null);
                                     }
                                 }
                             }
@@ -167,11 +167,11 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                                 MyLog.Instance.CommunicationLog("【TCP】【发送失败】");
                                 if (bcinfo.ReqCode == 1)
                                 {
-                                    IPushInfo.OnConnectOverEvent(null, null);
+                                    Target.OnConnectOverEvent(null, null);
                                 }
                             }
 
-                            IPushInfo.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
+                            Target.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
                         }
                         #endregion
                     }
@@ -183,7 +183,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
             }
             catch (Exception ex)
             {
-                IPushInfo.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
+                Target.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
                 MyLog.Instance.CommunicationLog("【TCP】【收到回复信息】:[Msg][" + ex.ToString() + "]");
             }
 
@@ -208,13 +208,13 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                     {
                         PushStyleModel pushstylemodel = new PushStyleModel
                         {
-                            url = IPushInfo.UrlBase,
+                            url = Target.UrlBase,
                             HttpType = bcinfo.HttpType,
                             Data = Data
                         };
 
                         //发送
-                        Result = IPushInfo.pushStyleBase.PushInfo(pushstylemodel);
+                        Result = Target.pushStyleBase.PushInfo(pushstylemodel);
                     }
                     #endregion
                 }
@@ -239,10 +239,10 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                 }
                 else
                 {
-                    Data = IPushInfo.dataFormart.Set_FormatData(Info);
+                    Data = Target.dataFormart.Set_FormatData(Info);
                 }
 
-                IEncryptionStyle IEncryptionStyle = IPushInfo.ecryptionStyle;
+                IEncryptionStyle IEncryptionStyle = Target.ecryptionStyle;
 
                 MyLog.Instance.CommunicationLog("【TCP】【准备发送信息】:[Msg][" + Data.ToString() + "]");
 
@@ -297,7 +297,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
         protected virtual void pushStyle_ReceiveMessage(object sender, EventArgs e)
         {
             BlueCardTransModel transModel = null;
-            if (IPushInfo.RecMsgIsUseful(sender, ref transModel) && transModel.BusinessCode == CfmCode)
+            if (Target.RecMsgIsUseful(sender, ref transModel) && transModel.BusinessCode == CfmCode)
             {
                 if (transModel.BusinessCode != 2 && transModel.BusinessCode != 5 && transModel.BusinessCode != 153)
                 {
@@ -338,7 +338,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                     }
                     else
                     {
-                        BCre = (PMS.Model.ThirdService.BC.ResultBase_BC)IPushInfo.dataFormart.Get_FormatData(Result, BCretype);
+                        BCre = (PMS.Model.ThirdService.BC.ResultBase_BC)Target.dataFormart.Get_FormatData(Result, BCretype);
                         if (BCre != null)
                         {
                             switch (CfmCode)

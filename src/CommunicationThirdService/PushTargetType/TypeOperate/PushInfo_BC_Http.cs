@@ -12,11 +12,11 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
         /// <summary>
         /// 焦点推送器
         /// </summary>
-        private TargetType_BC_Http IPushInfo;
+        private TargetType_BC_Http Target;
 
         internal PushInfo_BC_Http(TargetType_BC_Http BC)
         {
-            this.IPushInfo = BC;
+            this.Target = BC;
         }
 
         #region 实现接口
@@ -61,7 +61,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
 
             try
             {
-                if (IPushInfo.IsWork)
+                if (Target.IsWork)
                 {
                     if (Info != null)
                     {
@@ -73,18 +73,18 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                         {
                             PushStyleModel pushstylemodel = new PushStyleModel
                             {
-                                url = IPushInfo.UrlBase,
+                                url = Target.UrlBase,
                                 HttpType = bcinfo.HttpType,
                                 Data = Data,
                                 TimeOut = 3000
                             };
 
                             //发送
-                            Result = IPushInfo.pushStyleBase.PushInfo(pushstylemodel);
+                            Result = Target.pushStyleBase.PushInfo(pushstylemodel);
 
                             if (!string.IsNullOrEmpty(Result))
                             {
-                                Result = IPushInfo.ecryptionStyle.DecryptionInfo(Result).ToString();
+                                Result = Target.ecryptionStyle.DecryptionInfo(Result).ToString();
                                 MyLog.Instance.CommunicationLog("【Http】【收到回复信息】:[Msg][" + (Result.Length > 1000 ? (Result.Substring(0, 1000) + "......") : Result) + "]");
                             }
                             else
@@ -114,13 +114,13 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
 
             try
             {
-                Data = IPushInfo.dataFormart.Set_FormatData(Info);
+                Data = Target.dataFormart.Set_FormatData(Info);
 
-                IEncryptionStyle IEncryptionStyle = IPushInfo.ecryptionStyle;
+                IEncryptionStyle IEncryptionStyle = Target.ecryptionStyle;
 
                 MyLog.Instance.CommunicationLog("【TCP】【准备发送信息】:[Msg][" + Data.ToString() + "]");
 
-                Data = IPushInfo.ecryptionStyle.EncryptionInfo(Data);
+                Data = Target.ecryptionStyle.EncryptionInfo(Data);
             }
             catch (Exception ex)
             {
@@ -146,7 +146,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
             {
                 if (!string.IsNullOrEmpty(Result))
                 {
-                    BCre = (PMS.Model.ThirdService.BC.ResultBase_BC)IPushInfo.dataFormart.Get_FormatData(Result, BCretype);
+                    BCre = (PMS.Model.ThirdService.BC.ResultBase_BC)Target.dataFormart.Get_FormatData(Result, BCretype);
                     if (BCre != null)
                     {
                         rsp = ReqResultInfo(BCre, Result);

@@ -12,11 +12,11 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
         /// <summary>
         /// 焦点推送器
         /// </summary>
-        private TargetType_BlackCat IPushInfo;
+        private TargetType_BlackCat Target;
 
         public PushInfo_BlackCat(TargetType_BlackCat BlackCat)
         {
-            IPushInfo = BlackCat;
+            Target = BlackCat;
         }
 
         #region 实现接口
@@ -72,7 +72,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                         pmsid = ds.Tables[0].Rows[0]["PMSID"].ToString();
                     }
 
-                    string ServerID = IPushInfo.ServerID;
+                    string ServerID = Target.ServerID;
                     PMS.Model.PushInfo.PushParkInfo parkinfo = new PMS.BLL.ThirdService.PushParkInfo().GetModel(pmsid,ServerID);
                     Info.parkingId = parkinfo.ParkinglotId;
                     PMS.Model.PushInfo.PushServerInfo serverinfo = new PMS.BLL.ThirdService.PushServerInfo().GetModel(ServerID);
@@ -82,19 +82,19 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                     #endregion
 
                     //获取信息包
-                    object Data = CommunicationThirdService.DataFormat.DataFormartFactory.CreateDataFormart(IPushInfo.dataFormartstyle).Set_FormatData(Info);
+                    object Data = CommunicationThirdService.DataFormat.DataFormartFactory.CreateDataFormart(Target.dataFormartstyle).Set_FormatData(Info);
                     jsonstr = Data.ToString();
-                    Data = CommunicationThirdService.EcryptionStyle.EncryptionStyleFactory.CreateEncryptionStyle(IPushInfo.encryption).EncryptionInfo(Data,Info.mchKey);
+                    Data = CommunicationThirdService.EcryptionStyle.EncryptionStyleFactory.CreateEncryptionStyle(Target.encryption).EncryptionInfo(Data,Info.mchKey);
 
                     CommunicationThirdService.PushStyle.PushStyleModel pushstylemodel = new CommunicationThirdService.PushStyle.PushStyleModel
                     {
-                        url = IPushInfo.UrlBase + servicename + Data,
+                        url = Target.UrlBase + servicename + Data,
                         HttpType = httpType,
                         Data = jsonstr
                     };
 
                     //发送
-                    Result = CommunicationThirdService.PushStyle.PushStyleModelFactory.CreatePushStyle(IPushInfo.pushstyle).PushInfo(pushstylemodel);
+                    Result = CommunicationThirdService.PushStyle.PushStyleModelFactory.CreatePushStyle(Target.pushstyle).PushInfo(pushstylemodel);
                     #endregion
                 }
             }
@@ -130,7 +130,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
             {
                 if (!string.IsNullOrEmpty(Result))
                 {
-                    BlackCatre = (PMS.Model.ThirdService.BlackCat.ResultBase_BlackCat)CommunicationThirdService.DataFormat.DataFormartFactory.CreateDataFormart(IPushInfo.dataFormartstyle).Get_FormatData(Result, BlackCatretype);
+                    BlackCatre = (PMS.Model.ThirdService.BlackCat.ResultBase_BlackCat)CommunicationThirdService.DataFormat.DataFormartFactory.CreateDataFormart(Target.dataFormartstyle).Get_FormatData(Result, BlackCatretype);
 
                     if (BlackCatre != null && !string.IsNullOrEmpty(BlackCatre.code))
                     {

@@ -12,7 +12,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
 {
     internal class PushInfo_DF : PushInfoBase
     {
-        private TargetType_DF IPushInfo;
+        private TargetType_DF Target;
         private bool IsRec = false;
         private string RecMsg = string.Empty;
         private PMS.Model.ThirdService.DF.ResultBase_DF RecModel;
@@ -20,7 +20,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
 
         internal PushInfo_DF(TargetType_DF DF)
         {
-            this.IPushInfo = DF;
+            this.Target = DF;
         }
 
         #region 连接
@@ -29,10 +29,10 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
         {
             PushStyleModel BCpushstylemodel = new PushStyleModel
             {
-                url = IPushInfo.UrlBase
+                url = Target.UrlBase
             };
 
-            return IPushInfo.pushStyleBase.Connect(BCpushstylemodel);
+            return Target.pushStyleBase.Connect(BCpushstylemodel);
         }
 
         #endregion
@@ -138,18 +138,18 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                     {
                         PushStyleModel pushstylemodel = new PushStyleModel
                         {
-                            url = IPushInfo.UrlBase,
+                            url = Target.UrlBase,
                             HttpType = bcinfo.HttpType,
                             Data = Data
                         };
 
-                        IPushInfo.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
-                        IPushInfo.pushStyleBase.ReceiveMessage += new EventHandler(pushStyle_ReceiveMessage);
+                        Target.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
+                        Target.pushStyleBase.ReceiveMessage += new EventHandler(pushStyle_ReceiveMessage);
 
                         MsgType = Info.Type;
 
                         //发送
-                        Result = IPushInfo.pushStyleBase.PushInfo(pushstylemodel);
+                        Result = Target.pushStyleBase.PushInfo(pushstylemodel);
 
                         if (Result == "true")
                         {
@@ -182,7 +182,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                             MyLog.Instance.CommunicationLog("【TCP】【发送失败】");
                         }
 
-                        IPushInfo.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
+                        Target.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
                     }
                     #endregion 发送消息
                 }
@@ -212,13 +212,13 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                     {
                         PushStyleModel pushstylemodel = new PushStyleModel
                         {
-                            url = IPushInfo.UrlBase,
+                            url = Target.UrlBase,
                             HttpType = bcinfo.HttpType,
                             Data = Data
                         };
 
                         //发送
-                        Result = IPushInfo.pushStyleBase.PushInfo(pushstylemodel);
+                        Result = Target.pushStyleBase.PushInfo(pushstylemodel);
                     }
                     #endregion 发送回复
                 }
@@ -237,11 +237,11 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
 
             try
             {
-                Data = IPushInfo.dataFormart.Set_FormatData(Info);
+                Data = Target.dataFormart.Set_FormatData(Info);
 
                 MyLog.Instance.CommunicationLog("【TCP】【准备向Local发送信息】:[Msg][" + Data.ToString() + "]");
 
-                Data = IPushInfo.ecryptionStyle.EncryptionInfo(Data);
+                Data = Target.ecryptionStyle.EncryptionInfo(Data);
             }
             catch (Exception ex)
             {

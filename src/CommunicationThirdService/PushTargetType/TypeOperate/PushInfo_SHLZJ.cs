@@ -13,13 +13,13 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
         /// <summary>
         /// 焦点推送器
         /// </summary>
-        private TargetType_SHLZJ IPushInfo;
+        private TargetType_SHLZJ Target;
         private bool IsRec = false;
         private byte[] RecMsg;
 
         internal PushInfo_SHLZJ(TargetType_SHLZJ SHLZJ)
         {
-            this.IPushInfo = SHLZJ;
+            this.Target = SHLZJ;
         }
 
         #region 连接
@@ -28,10 +28,10 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
         {
             PushStyleModel pushstylemodel = new PushStyleModel
             {
-                url = IPushInfo.UrlBase
+                url = Target.UrlBase
             };
 
-            return IPushInfo.pushStyleBase.Connect(pushstylemodel);
+            return Target.pushStyleBase.Connect(pushstylemodel);
         }
 
         #endregion
@@ -66,7 +66,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                                 {
                                     rsp.result = RspResultTypes.success;
                                     rsp.errorMsg = string.Empty;
-                                    rsp.resultModel = (ResultBase_BC)IPushInfo.dataFormart.Get_FormatData(Result, SHLZJinfo.result.GetType());
+                                    rsp.resultModel = (ResultBase_BC)Target.dataFormart.Get_FormatData(Result, SHLZJinfo.result.GetType());
                                 }
                             }
                             break;
@@ -99,27 +99,27 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
         {
             string Result = string.Empty;
 
-            object Data = IPushInfo.dataFormart.Set_FormatData(Info);
+            object Data = Target.dataFormart.Set_FormatData(Info);
             MyLog.Instance.CommunicationLog("【TCP】【准备发送信息】:[Msg][" + Data.ToString() + "]");
-            Data = IPushInfo.ecryptionStyle.EncryptionInfo(Data);
+            Data = Target.ecryptionStyle.EncryptionInfo(Data);
 
             PushStyleModel pushstylemodel = new PushStyleModel
             {
-                url = IPushInfo.UrlBase,
+                url = Target.UrlBase,
                 HttpType = info.HttpType,
                 Data = Opreate_SHLZJ.GetByte(Encoding.UTF8.GetBytes(Data.ToString()), false)
             };
 
             IsRec = false;
             RecMsg = null;
-            IPushInfo.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
+            Target.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
             if (IsReq)
             {
-                IPushInfo.pushStyleBase.ReceiveMessage += new EventHandler(pushStyle_ReceiveMessage);
+                Target.pushStyleBase.ReceiveMessage += new EventHandler(pushStyle_ReceiveMessage);
             }
 
             //发送
-            Result = IPushInfo.pushStyleBase.PushInfo(pushstylemodel);
+            Result = Target.pushStyleBase.PushInfo(pushstylemodel);
 
             if (IsReq)
             {
@@ -134,7 +134,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                     Result = string.Empty;
                 }
 
-                IPushInfo.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
+                Target.pushStyleBase.ReceiveMessage -= new EventHandler(pushStyle_ReceiveMessage);
             }
 
             return Result;
@@ -164,7 +164,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
         protected virtual void pushStyle_ReceiveMessage(object sender, EventArgs e)
         {
             byte[] msg = null;
-            if (IPushInfo.RecMsgIsUseful(sender, ref msg) && msg.Length > 5)
+            if (Target.RecMsgIsUseful(sender, ref msg) && msg.Length > 5)
             {
                 RecMsg = msg;
                 IsRec = true;

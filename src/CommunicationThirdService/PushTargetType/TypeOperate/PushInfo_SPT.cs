@@ -12,11 +12,11 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
         /// <summary>
         /// 焦点推送器
         /// </summary>
-        private TargetType_SPT IPushInfo;
+        private TargetType_SPT Target;
 
         internal PushInfo_SPT(TargetType_SPT SPT)
         {
-            this.IPushInfo = SPT;
+            this.Target = SPT;
         }
 
         #region 实现接口
@@ -36,20 +36,20 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                     #region 发送信息
                     InfoBase_SPT SPTinfo = (InfoBase_SPT)Info;
 
-                    object Data = DataFormartFactory.CreateDataFormart(IPushInfo.dataFormartstyle).Set_FormatData(SPTinfo.request);
-                    Data = EncryptionStyleFactory.CreateEncryptionStyle(IPushInfo.encryption).EncryptionInfo(Data);
+                    object Data = DataFormartFactory.CreateDataFormart(Target.dataFormartstyle).Set_FormatData(SPTinfo.request);
+                    Data = EncryptionStyleFactory.CreateEncryptionStyle(Target.encryption).EncryptionInfo(Data);
 
                     MyLog.Instance.CommunicationLog("【WebService】【准备发送信息】:[" + SPTinfo.ServiceName + "][Msg][" + Data.ToString() + "]");
 
                     PushStyleModel pushstylemodel = new PushStyleModel
                     {
-                        url = IPushInfo.UrlBase + "/" + SPTinfo.ServiceName,
+                        url = Target.UrlBase + "/" + SPTinfo.ServiceName,
                         HttpType = SPTinfo.HttpType,
                         Data = Data
                     };
 
                     //发送
-                    string Result = PushStyleModelFactory.CreatePushStyle(IPushInfo.pushstyle).PushInfo(pushstylemodel);
+                    string Result = PushStyleModelFactory.CreatePushStyle(Target.pushstyle).PushInfo(pushstylemodel);
                     rsp = resultInfo(Result);
                     #endregion
                 }

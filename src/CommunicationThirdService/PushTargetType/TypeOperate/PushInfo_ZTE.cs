@@ -12,11 +12,11 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
         /// <summary>
         /// 焦点推送器
         /// </summary>
-        private TargetType_ZTE IPushInfo;
+        private TargetType_ZTE Target;
 
         internal PushInfo_ZTE(TargetType_ZTE ZTE)
         {
-            this.IPushInfo = ZTE;
+            this.Target = ZTE;
         }
 
         #region 实现接口
@@ -53,20 +53,20 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
 
         private string pushInfo(InfoBase_ZTE Info)
         {
-            object Data = DataFormartFactory.CreateDataFormart(IPushInfo.dataFormartstyle).Set_FormatData(Info.request);
-            Data = EncryptionStyleFactory.CreateEncryptionStyle(IPushInfo.encryption).EncryptionInfo(Data);
+            object Data = DataFormartFactory.CreateDataFormart(Target.dataFormartstyle).Set_FormatData(Info.request);
+            Data = EncryptionStyleFactory.CreateEncryptionStyle(Target.encryption).EncryptionInfo(Data);
 
             MyLog.Instance.CommunicationLog("【Http】【准备发送信息】:[" + Info.ServiceName + "][Msg][" + Data.ToString() + "]");
 
             PushStyleModel pushstylemodel = new PushStyleModel
             {
-                url = IPushInfo.UrlBase + Info.ServiceName,
+                url = Target.UrlBase + Info.ServiceName,
                 HttpType = Info.HttpType,
                 Data = Data
             };
 
             //发送
-            return PushStyleModelFactory.CreatePushStyle(IPushInfo.pushstyle).PushInfo(pushstylemodel);
+            return PushStyleModelFactory.CreatePushStyle(Target.pushstyle).PushInfo(pushstylemodel);
         }
         #endregion
 
@@ -82,7 +82,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
             {
                 MyLog.Instance.CommunicationLog("【Http】【收到回复信息】:[Msg][" + Result + "]");
 
-                ResultBase_ZTE ZTEre = (ResultBase_ZTE)DataFormartFactory.CreateDataFormart(IPushInfo.dataFormartstyle).Get_FormatData(Result, Info.result.GetType());
+                ResultBase_ZTE ZTEre = (ResultBase_ZTE)DataFormartFactory.CreateDataFormart(Target.dataFormartstyle).Get_FormatData(Result, Info.result.GetType());
                 if (ZTEre != null)
                 {
                     switch (ZTEre.status)
@@ -104,7 +104,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                         case "invalid":
                             // Token失效
                             rsp.result = RspResultTypes.invalid;
-                            rsp.eventArgs = new TokenInvalidEventArgs(Info.request.parkinglotId, IPushInfo.ServerID);
+                            rsp.eventArgs = new TokenInvalidEventArgs(Info.request.parkinglotId, Target.ServerID);
                             break;
                     }
 
