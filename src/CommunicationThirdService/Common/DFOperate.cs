@@ -74,10 +74,7 @@ namespace CommunicationThirdService.Common
 
             try
             {
-                Object result = null;
-                string AttachProcName = string.Empty;
-                string modelProcName = string.Empty;
-                result = GetOperateModel("PMS.Model.ThirdService.DF." + msgType + "+Request");
+                Object result = GetOperateModel("PMS.Model.ThirdService.DF." + msgType + "+Request");
                 if (result != null)
                 {
                     model = (RequestBase_DF)result;
@@ -98,10 +95,7 @@ namespace CommunicationThirdService.Common
 
             try
             {
-                Object result = null;
-                string AttachProcName = string.Empty;
-                string modelProcName = string.Empty;
-                result = GetOperateModel("PMS.Model.ThirdService.DF." + msgType + "+Result");
+                Object result = GetOperateModel("PMS.Model.ThirdService.DF." + msgType + "+Result");
                 if (result != null)
                 {
                     model = (ResultBase_DF)result;

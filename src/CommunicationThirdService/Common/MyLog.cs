@@ -66,8 +66,7 @@ namespace CommunicationThirdService.Common
         {
             try
             {
-                string msg = string.Empty;
-                msg = Log;
+                string msg = Log;
                 if (!Directory.Exists("AllLog/ExceptionLog"))
                 {
                     Directory.CreateDirectory("AllLog/ExceptionLog");
@@ -96,8 +95,7 @@ namespace CommunicationThirdService.Common
         {
             try
             {
-                string msg = string.Empty;
-                msg = Log;
+                string msg = Log;
                 if (!Directory.Exists("AllLog/ShowInfoLog"))
                 {
                     Directory.CreateDirectory("AllLog/ShowInfoLog");

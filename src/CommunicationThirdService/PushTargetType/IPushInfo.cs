@@ -513,7 +513,7 @@ namespace CommunicationThirdService.PushTargetType
             try
             {
                 string strRec = UTF8Encoding.UTF8.GetString(data);
-                CommunicationThirdService.Common.MyLog.Instance.CommunicationLog("【TCP】【收到请求信息】:[Msg][" + strRec.ToString() + "]");
+                CommunicationThirdService.Common.MyLog.Instance.CommunicationLog("【TCP】【收到请求信息】:[Msg][" + strRec + "]");
                 if (!string.IsNullOrEmpty(strRec))
                 {
                     infoRsp = (T)this.dataFormart.Get_FormatData(strRec, typeof(T));
@@ -728,7 +728,7 @@ namespace CommunicationThirdService.PushTargetType
             PMS.Model.ThirdService.DF.RequestBase_DF model = null;
             if (!string.IsNullOrEmpty(code) && CommunicationThirdService.Common.DFOperate.ModelIsUseful(code, ref model))
             {
-                CommunicationThirdService.Common.MyLog.Instance.CommunicationLog("【TCP】【收到请求信息】:[Msg][" + code.ToString() + "]");
+                CommunicationThirdService.Common.MyLog.Instance.CommunicationLog("【TCP】【收到请求信息】:[Msg][" + code + "]");
                 OnRecMsgEvent(model, e);
             }
         }
@@ -856,7 +856,7 @@ namespace CommunicationThirdService.PushTargetType
             try
             {
                 string strRec = UTF8Encoding.UTF8.GetString(data);
-                CommunicationThirdService.Common.MyLog.Instance.CommunicationLog("【TCP】【收到请求信息】:[Msg][" + strRec.ToString() + "]");
+                CommunicationThirdService.Common.MyLog.Instance.CommunicationLog("【TCP】【收到请求信息】:[Msg][" + strRec + "]");
                 if (!string.IsNullOrEmpty(strRec))
                 {
                     infoRsp = (T)this.dataFormart.Get_FormatData(strRec, typeof(T));

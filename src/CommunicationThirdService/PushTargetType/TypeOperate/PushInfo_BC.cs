@@ -149,7 +149,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                                     if (RecMsg != null)
                                     {
                                         Result = Encoding.UTF8.GetString(RecMsg);
-                                        MyLog.Instance.CommunicationLog("【TCP】【收到回复信息】:[Msg][" + Result.ToString() + "]");
+                                        MyLog.Instance.CommunicationLog("【TCP】【收到回复信息】:[Msg][" + Result + "]");
                                     }
                                 }
                                 else
@@ -241,8 +241,6 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                 {
                     Data = Target.dataFormart.Set_FormatData(Info);
                 }
-
-                IEncryptionStyle IEncryptionStyle = Target.ecryptionStyle;
 
                 MyLog.Instance.CommunicationLog("【TCP】【准备发送信息】:[Msg][" + Data.ToString() + "]");
 

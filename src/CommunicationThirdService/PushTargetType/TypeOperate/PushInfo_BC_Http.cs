@@ -116,8 +116,6 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
             {
                 Data = Target.dataFormart.Set_FormatData(Info);
 
-                IEncryptionStyle IEncryptionStyle = Target.ecryptionStyle;
-
                 MyLog.Instance.CommunicationLog("【TCP】【准备发送信息】:[Msg][" + Data.ToString() + "]");
 
                 Data = Target.ecryptionStyle.EncryptionInfo(Data);

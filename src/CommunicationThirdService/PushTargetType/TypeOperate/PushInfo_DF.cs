@@ -164,7 +164,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                                 {
                                     if (RecMsg != null)
                                     {
-                                        MyLog.Instance.CommunicationLog("【TCP】【收到回复信息】:[Msg][" + RecMsg.ToString() + "]");
+                                        MyLog.Instance.CommunicationLog("【TCP】【收到回复信息】:[Msg][" + RecMsg + "]");
 
                                         Result = DFOperate.GetAttributeValue(RecMsg, "Verdict");
                                     }
