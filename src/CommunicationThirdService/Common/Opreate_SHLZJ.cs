@@ -9,7 +9,7 @@ namespace CommunicationThirdService.Common
         /// </summary>
         /// <remarks>转换长度为4位，</remarks>
         /// <returns></returns>
-        private static byte[] intToBytes2(int i)
+        private static byte[] intToBytes(int i)
         {
             byte[] src = new byte[4];
             src[3] = (byte)((i >> 24) & 0xFF);
@@ -20,7 +20,7 @@ namespace CommunicationThirdService.Common
         }
         public static byte[] GetByte(byte[] data, bool IsZip)
         {
-            byte[] len = intToBytes2(data.Length);
+            byte[] len = intToBytes(data.Length);
             byte[] type = new byte[1];//0表示未压缩，1表示压缩
             byte[] dataAll = new byte[data.Length + 5];
             Array.Copy(len, 0, dataAll, 0, len.Length);

@@ -27,12 +27,12 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
 
         public bool Connect()
         {
-            PushStyleModel BCpushstylemodel = new PushStyleModel
+            PushStyleModel pushstylemodel = new PushStyleModel
             {
                 url = Target.UrlBase
             };
 
-            return Target.pushStyleBase.Connect(BCpushstylemodel);
+            return Target.pushStyleBase.Connect(pushstylemodel);
         }
 
         #endregion
@@ -118,7 +118,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
 
         #region 推送信息
 
-        private string pushInfo_Req(PMS.Model.ThirdService.DF.RequestBase_DF Info, PMS.Model.ThirdService.DF.InfoBase_DF bcinfo)
+        private string pushInfo_Req(PMS.Model.ThirdService.DF.RequestBase_DF Info, PMS.Model.ThirdService.DF.InfoBase_DF dfinfo)
         {
             string Result = string.Empty;
 
@@ -132,14 +132,14 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                     #region 发送消息
 
                     //获取信息包
-                    object Data = GetPushInfo(Info, bcinfo);
+                    object Data = GetPushInfo(Info, dfinfo);
 
                     if (Data != null)
                     {
                         PushStyleModel pushstylemodel = new PushStyleModel
                         {
                             url = Target.UrlBase,
-                            HttpType = bcinfo.HttpType,
+                            HttpType = dfinfo.HttpType,
                             Data = Data
                         };
 
@@ -195,7 +195,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
             return Result;
         }
 
-        private string pushInfo_Cfm(PMS.Model.ThirdService.DF.ResultBase_DF Info, PMS.Model.ThirdService.DF.InfoBase_DF bcinfo)
+        private string pushInfo_Cfm(PMS.Model.ThirdService.DF.ResultBase_DF Info, PMS.Model.ThirdService.DF.InfoBase_DF dfinfo)
         {
             string Result = string.Empty;
 
@@ -206,14 +206,14 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
                     #region 发送回复
 
                     //获取信息包
-                    object Data = GetPushInfo(Info, bcinfo);
+                    object Data = GetPushInfo(Info, dfinfo);
 
                     if (Data != null)
                     {
                         PushStyleModel pushstylemodel = new PushStyleModel
                         {
                             url = Target.UrlBase,
-                            HttpType = bcinfo.HttpType,
+                            HttpType = dfinfo.HttpType,
                             Data = Data
                         };
 
@@ -231,7 +231,7 @@ namespace CommunicationThirdService.PushTargetType.TypeOperate
             return Result;
         }
 
-        protected virtual object GetPushInfo(object Info, PMS.Model.ThirdService.DF.InfoBase_DF bcinfo)
+        protected virtual object GetPushInfo(object Info, PMS.Model.ThirdService.DF.InfoBase_DF dfinfo)
         {
             object Data = null;
 
